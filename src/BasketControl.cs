@@ -26,9 +26,9 @@ public class BasketControl : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Dragging also works while loading a level or paused, not only while playing.
+		// Dragging also works in the countdown or paused, not only while playing.
 		if (GameManager.Instance.GetGameMode() == GameManager.GameMode.Playing
-		    || GameManager.Instance.GetGameMode() == GameManager.GameMode.LoadLevel
+		    || GameManager.Instance.GetGameMode() == GameManager.GameMode.Before
 		    || GameManager.Instance.GetGameMode() == GameManager.GameMode.Pause
 
 		    ) {

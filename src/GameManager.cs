@@ -97,6 +97,7 @@ public class GameManager : MonoBehaviour
 
     public void FlashWhiteSheet()
     {
+        WhiteSheet.GetComponent<WhiteSheetControl>().Flash();
     }
 
 
