@@ -159,7 +159,7 @@ public static class Game
 
 		GameObject basket = Make("Basket", null, 0, -0.6f);
 		basket.tag = "Basket";
-		basket.AddComponent<UISprite>().height = 40;
+		basket.AddComponent<UISprite>();
 		TweenScale grow = basket.AddComponent<TweenScale>();
 		grow.to = new Vector3(2, 2, 1);
 		grow.duration = 0.3f;
