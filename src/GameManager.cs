@@ -342,13 +342,14 @@ public class GameManager : MonoBehaviour
 
 
     /// <summary>
-    /// Each level adds 1 to gSpeed, 0.2 to spawnerSpeed and 0.5 to fFallingSpeed, then a countdown
-    /// starts 2 s later.
+    /// Each level adds 1 to gSpeed and to gSpeed2, which the countdown restores, 0.2 to spawnerSpeed
+    /// and 0.5 to fFallingSpeed, then a countdown starts 2 s later.
     /// </summary>
     public void AddLevel()
     {
         gLevel++;
         gSpeed++;
+        gSpeed2++;
         spawnerSpeed += 0.2f;
         fFallingSpeed += 0.5f;
 

@@ -43,6 +43,7 @@ public class WhiteSheetControl : MonoBehaviour
     public void Flash()
     {
         colorTransparencyNumber = 1.0f;
+        color.a = colorTransparencyNumber;
         flashFlag = true;
 
         GameObject tempWhitesheet = GameObject.Find("WhiteSheet");

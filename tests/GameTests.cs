@@ -340,6 +340,7 @@ public class GameTests
 		Do("wait 0.2");
 		Assert.Equal("3", Text(Panel + "Counter"));
 		Do("wait 3");
+		Assert.Equal(2f, Manager.gSpeed);
 		HashSet<string> items = Dropped(1);
 		Assert.Contains("Banana(Clone)", items);
 		Assert.DoesNotContain("Apple(Clone)", items);
