@@ -5,8 +5,8 @@ public class FruitControl : MonoBehaviour {
 	protected Transform fTransform;
 
 	protected float accumTime;
-	protected float tempXVaraible;
-	protected float tempYVaraible;
+	protected float targetX;
+	protected float targetY;
 	protected bool finishedLoading;
 	protected bool finishedMoving;
 	protected bool beingMagneted;
@@ -92,8 +92,8 @@ public class FruitControl : MonoBehaviour {
 
 	
 	public void MoveToRelativePositionY(float xPos, float yPos) {
-		tempXVaraible = xPos;
-		tempYVaraible = yPos;
+		targetX = xPos;
+		targetY = yPos;
 		
 		MoveToRelativePositionYHelper();
 
@@ -103,7 +103,7 @@ public class FruitControl : MonoBehaviour {
 		// Retries every 0.1 s until Start has set finishedLoading.
 		if (finishedLoading) {
 			
-			fTransform.Translate(new Vector3(tempXVaraible - fTransform.position.x, tempYVaraible - fTransform.position.y, 0));
+			fTransform.Translate(new Vector3(targetX - fTransform.position.x, targetY - fTransform.position.y, 0));
 			GetComponent<UISprite>().depth = 2;
 			// Until placed, collisions with the basket, ground or magnet are ignored.
 			finishedMoving = true;
