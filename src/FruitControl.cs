@@ -59,18 +59,18 @@ public class FruitControl : MonoBehaviour {
 
 			float currY = getYPosition(accumTime);
 			accumTime += Time.deltaTime;
-			float deltaY = getYPosition(accumTime) - currY;
+			float fallStep = getYPosition(accumTime) - currY;
 
 			float deltaX = (basketMagnet.position.x - fTransform.position.x);
-			float deltaY2 = (basketMagnet.position.y - fTransform.position.y);
+			float deltaY = (basketMagnet.position.y - fTransform.position.y);
 			// The fall step is split between x and y by the share of horizontal distance. For
 			// example, dx 3 and dy 1 put three quarters of the step into x.
-			float ratio = Mathf.Abs(deltaX) / (Mathf.Abs(deltaX) + Mathf.Abs(deltaY2));
+			float ratio = Mathf.Abs(deltaX) / (Mathf.Abs(deltaX) + Mathf.Abs(deltaY));
 
 
-			// deltaY is negative while falling, so negating the sign moves the fruit toward the
+			// fallStep is negative while falling, so negating the sign moves the fruit toward the
 			// magnet.
-			fTransform.Translate(new Vector3(-(deltaX/Mathf.Abs(deltaX)) * (deltaY* ratio),-(deltaY2/Mathf.Abs(deltaY2)) * (deltaY*(1-ratio))
+			fTransform.Translate(new Vector3(-(deltaX/Mathf.Abs(deltaX)) * (fallStep* ratio),-(deltaY/Mathf.Abs(deltaY)) * (fallStep*(1-ratio))
 			                                 , 0));
 		}
 		else {
