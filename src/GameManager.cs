@@ -25,7 +25,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Speed restored when play resumes; gSpeed itself is zeroed in every non-playing mode.
     /// </summary>
-    float gSpeed2 = 1.0f;	//game speed buffer()
+    float gSpeedBuffer = 1.0f;	//game speed buffer()
     public float fFallingSpeed = 1.0f;	//fruit falling speed
     private float flashingDelay;	//flashing delay time between current time and the time of flashing;
 
@@ -200,7 +200,7 @@ public class GameManager : MonoBehaviour
     {
         gameMode = GameMode.Playing;
         FruitSpawner.GetComponent<SpawnerControl>().turnSpawnerOn();
-        gSpeed = gSpeed2;
+        gSpeed = gSpeedBuffer;
         TurnOnAllGameObjects();
         GraySheet.gameObject.SetActive(false);
         ScoreBoard.gameObject.SetActive(false);
@@ -342,14 +342,14 @@ public class GameManager : MonoBehaviour
 
 
     /// <summary>
-    /// Each level adds 1 to gSpeed and to gSpeed2, which the countdown restores, 0.2 to spawnerSpeed
-    /// and 0.5 to fFallingSpeed, then a countdown starts 2 s later.
+    /// Each level adds 1 to gSpeed and to gSpeedBuffer, which the countdown restores, 0.2 to
+    /// spawnerSpeed and 0.5 to fFallingSpeed, then a countdown starts 2 s later.
     /// </summary>
     public void AddLevel()
     {
         gLevel++;
         gSpeed++;
-        gSpeed2++;
+        gSpeedBuffer++;
         spawnerSpeed += 0.2f;
         fFallingSpeed += 0.5f;
 
